@@ -1,0 +1,13 @@
+namespace PEAddInDeployment.Compacts.Utilities
+{
+    /// <summary>
+    /// What a path names, as FileUtility.GetFilePathType reads it.
+    /// </summary>
+    internal enum FileType
+    {
+        Invalid,
+        Root,
+        Directory,
+        File
+    }
+}

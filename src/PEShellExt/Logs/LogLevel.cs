@@ -1,0 +1,14 @@
+namespace PEShellExt.Logs
+{
+    /// <summary>
+    /// Ordered from least to most severe.
+    /// </summary>
+    public enum LogLevel
+    {
+        Debug,
+        Info,
+        Warn,
+        Error,
+        Fatal
+    }
+}
