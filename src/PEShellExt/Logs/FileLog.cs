@@ -19,7 +19,16 @@ namespace PEShellExt.Logs
             {
                 // What is held still goes to the file of the earlier config.
                 this.Flush();
-                this.config = config as FileLogConfig ?? new FileLogConfig { Level = config.Level };
+                // A plain LogConfig changes only the level; the file stays where it was.
+                FileLogConfig fileLogConfig = config as FileLogConfig;
+                if (fileLogConfig != null)
+                {
+                    this.config = fileLogConfig;
+                }
+                else
+                {
+                    this.config.Level = config.Level;
+                }
                 return this.config;
             }
         }

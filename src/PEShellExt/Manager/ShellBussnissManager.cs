@@ -25,11 +25,12 @@ namespace PEShellExt.Manager
             {
                 // The folder of the loaded library, found as Logger finds the folder of its log.
                 string currentDllPath = new System.Uri(System.Reflection.Assembly.GetExecutingAssembly().CodeBase).LocalPath;
+                string shellExtDir = Path.GetDirectoryName(currentDllPath);
 
-                this.shellConfigManager = new ShellConfigManager(Path.GetDirectoryName(currentDllPath));
+                this.shellConfigManager = new ShellConfigManager(shellExtDir);
                 this.shellConfigManager.UpdateFiles();
 
-                Logger.Instance.I(logTag, "Constructor: files updated in " + Path.GetDirectoryName(currentDllPath));
+                Logger.Instance.I(logTag, "Constructor: files updated in " + shellExtDir);
             }
             catch (System.Exception exp)
             {
