@@ -44,6 +44,17 @@ namespace PEShellExt.Tests
         }
 
         [Fact]
+        public void NewestIsTheLatestSetupTime()
+        {
+            ExtInfos older = this.MakeProduct("Reader", 10);
+            ExtInfos newer = this.MakeProduct("Writer", 20);
+            ShellExtConfig config = new ShellExtConfig();
+            config.Infos.AddRange(new[] { older, newer });
+
+            Assert.Same(newer, config.GetNewestExtInfos());
+        }
+
+        [Fact]
         public void FromBytesRejectsBytesThatAreNotXml()
         {
             ShellExtConfig config;

@@ -78,9 +78,9 @@ namespace PEShellExt.Manager
                 ExtInfos info = null;
                 if ( this.Infos != null && this.Infos.Count > 0)
                 {
-                    // Infos is newest first after SortByTime, so Last returns the entry with the
-                    // smallest setup time.
-                    info = Enumerable.Last(this.Infos);
+                    // Infos is newest first after SortByTime, so First returns the entry with the
+                    // largest setup time.
+                    info = Enumerable.First(this.Infos);
                 }
                 return info;
             }
