@@ -55,6 +55,20 @@ namespace PEShellExt.Tests
         }
 
         [Fact]
+        public void RemoveInfoKeepsOtherProducts()
+        {
+            ExtInfos reader = this.MakeProduct("Reader", 10);
+            ExtInfos writer = this.MakeProduct("Writer", 20);
+            ShellExtConfig config = new ShellExtConfig();
+            config.Infos.AddRange(new[] { reader, writer });
+            ShellExtConfig.SaveToReg(config);
+
+            Assert.True(new ShellConfigManager(this.TempDir).RemoveInfo(reader));
+
+            Assert.Equal("Writer", Assert.Single(ShellExtConfig.ReadFromReg().Infos).ProductName);
+        }
+
+        [Fact]
         public void FromBytesRejectsBytesThatAreNotXml()
         {
             ShellExtConfig config;

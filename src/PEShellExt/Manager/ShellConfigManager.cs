@@ -104,14 +104,14 @@ namespace PEShellExt.Manager
                 var config = ShellExtConfig.ReadFromReg() ?? new ShellExtConfig();
 
                 config.Update(inExtInfos);
-                ShellExtConfig.SaveToReg(config);
+                // 0 when saved, else -1.
+                code = ShellExtConfig.SaveToReg(config) ? 0 : -1;
 
-                // Always returns 0, including when an error occurs.
                 return code;
             }
             catch (System.Exception)
             {
-                return 0;
+                return -1;
             }
         }
 
@@ -119,17 +119,15 @@ namespace PEShellExt.Manager
         {
             try
             {
-                // The path is only checked for existence; reading and saving both go to the
-                // registry.
+                // The path is ignored; reading and saving both go to the registry.
                 var filePath = Path.Combine(shellExtExcuteDir, PeShellConfig);
 
                 ShellExtConfig config = null;
-                // With no file at that path, the registry config is replaced by an empty one.
-                if (!File.Exists(filePath))
+                // With no config stored, an empty one is saved.
+                if (ShellExtConfig.Read(filePath) == null)
                 {
                     config = new ShellExtConfig();
-                    config.Save(filePath);
-                    return true;
+                    return config.Save(filePath);
 
                 }
 
@@ -137,22 +135,19 @@ namespace PEShellExt.Manager
                 if (config == null || config.GetNewestExtInfos() == null)
                 {
                     config = new ShellExtConfig();
-                    config.Save(filePath);
-                    return true;
+                    return config.Save(filePath);
 
                 }
 
                 config.Remove(inExtInfos.ProductName, inExtInfos.ProductType);
 
-                config.Save(filePath);
-                return true;
+                return config.Save(filePath);
             }
             catch
             {
 
             }
-            // Returns true even when an exception occurred.
-            return true;
+            return false;
         }
 
         public bool ClearAllInfo()

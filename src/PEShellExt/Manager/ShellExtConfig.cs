@@ -161,21 +161,22 @@ namespace PEShellExt.Manager
                 }
                 string softwareSubDir = @"Software\Syromex\PeShellExt";
 
-                RegistryKey root = ShellExtConfig.GetCurrentUserRegistryKey();
+                using (RegistryKey root = ShellExtConfig.GetCurrentUserRegistryKey())
                 // The key is created when it is missing.
-                RegistryKey key = root.OpenSubKey(softwareSubDir, true) ?? root.CreateSubKey(softwareSubDir, RegistryKeyPermissionCheck.ReadWriteSubTree);
-
-                if (key == null)
+                using (RegistryKey key = root.OpenSubKey(softwareSubDir, true) ?? root.CreateSubKey(softwareSubDir, RegistryKeyPermissionCheck.ReadWriteSubTree))
                 {
-                    return false;
+                    if (key == null)
+                    {
+                        return false;
+                    }
+
+                    var bytes = SerializerUtility.Serialize(extConfig);
+
+                    // Stored as a binary value named Config holding the XML bytes.
+                    key.SetValue("Config", bytes, RegistryValueKind.Binary);
+
+                    return true;
                 }
-
-                var bytes = SerializerUtility.Serialize(extConfig);
-
-                // Stored as a binary value named Config holding the XML bytes.
-                key.SetValue("Config", bytes, RegistryValueKind.Binary);
-
-                return true;
             }
             catch (Exception)
             {
@@ -191,31 +192,32 @@ namespace PEShellExt.Manager
             {
                 string softwareSubDir = @"Software\Syromex\PeShellExt";
 
-                RegistryKey root = ShellExtConfig.GetCurrentUserRegistryKey();
+                using (RegistryKey root = ShellExtConfig.GetCurrentUserRegistryKey())
                 // A read can create the empty key as a side effect.
-                RegistryKey key = root.OpenSubKey(softwareSubDir, true) ?? root.CreateSubKey(softwareSubDir, RegistryKeyPermissionCheck.ReadWriteSubTree);
-
-                // Both a missing value and unreadable bytes come back as null.
-                if (key == null || key.ValueCount == 0)
+                using (RegistryKey key = root.OpenSubKey(softwareSubDir, true) ?? root.CreateSubKey(softwareSubDir, RegistryKeyPermissionCheck.ReadWriteSubTree))
                 {
-                    return null;
-                }
-
-                var configItems = key.GetValueNames().ToList();
-                if (!configItems.Contains("Config"))
-                {
-                    return null;
-                }
-
-                object oConfig = key.GetValue("Config");
-                if (oConfig != null)
-                {
-                    var bytes = oConfig as byte[];
-                    if (bytes != null)
+                    // Both a missing value and unreadable bytes come back as null.
+                    if (key == null || key.ValueCount == 0)
                     {
-                        ShellExtConfig config;
-                        SerializerUtility.FromBytes(bytes,out config);
-                        return config;
+                        return null;
+                    }
+
+                    var configItems = key.GetValueNames().ToList();
+                    if (!configItems.Contains("Config"))
+                    {
+                        return null;
+                    }
+
+                    object oConfig = key.GetValue("Config");
+                    if (oConfig != null)
+                    {
+                        var bytes = oConfig as byte[];
+                        if (bytes != null)
+                        {
+                            ShellExtConfig config;
+                            SerializerUtility.FromBytes(bytes,out config);
+                            return config;
+                        }
                     }
                 }
             }

@@ -198,7 +198,7 @@ namespace PEAddInDeployment.Compacts.Utilities
                 index++;
                 do
                 {
-                    availablePath = Path.Combine(Path.GetDirectoryName(path), filename + "(" + index.ToString() + ")") + extension;
+                    availablePath = Path.Combine(Path.GetDirectoryName(path.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar)), filename + "(" + index.ToString() + ")") + extension;
                     index++;
                 } while (existence(availablePath));
             }
