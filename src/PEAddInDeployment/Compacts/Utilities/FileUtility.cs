@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text.RegularExpressions;
-using Security = System.Security;
-using UnauthorizedAccessException = System.UnauthorizedAccessException;
 
 namespace PEAddInDeployment.Compacts.Utilities
 {
@@ -154,7 +152,7 @@ namespace PEAddInDeployment.Compacts.Utilities
             }
 
             string availablePath = path;
-            Execution<string, bool> existence = null;
+            Func<string, bool> existence = null;
 
             if (specifyType == FileType.File)
             {
