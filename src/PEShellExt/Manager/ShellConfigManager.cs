@@ -97,17 +97,13 @@ namespace PEShellExt.Manager
             
             try
             {
-                int code = 0;
-
                 // Update replaces every stored entry, so after this call the registry holds only
                 // inExtInfos.
                 var config = ShellExtConfig.ReadFromReg() ?? new ShellExtConfig();
 
                 config.Update(inExtInfos);
                 // 0 when saved, else -1.
-                code = ShellExtConfig.SaveToReg(config) ? 0 : -1;
-
-                return code;
+                return ShellExtConfig.SaveToReg(config) ? 0 : -1;
             }
             catch (System.Exception)
             {
@@ -190,7 +186,7 @@ namespace PEShellExt.Manager
 
                 // Takes the last entry in stored order without sorting, unlike
                 // ShellExtConfig.GetNewestExtInfos.
-                return Enumerable.Last(config.Infos);
+                return config.Infos.Last();
             }
             catch (System.Exception)
             {

@@ -80,7 +80,7 @@ namespace PEShellExt.Manager
                 {
                     // Infos is newest first after SortByTime, so First returns the entry with the
                     // largest setup time.
-                    info = Enumerable.First(this.Infos);
+                    info = this.Infos.First();
                 }
                 return info;
             }
@@ -242,13 +242,6 @@ namespace PEShellExt.Manager
         /// </summary>
         public static void Test()
         {
-            var now = DateTime.Now;
-            var ticks = now.Ticks;
-            var from = new DateTime(ticks);
-            var from2 = DateTime.FromBinary(now.ToBinary());
-
-            var from3 = DateTime.FromFileTime(now.ToFileTime());
-
             SaveToReg(new ShellExtConfig
             {
                 Infos = new List<ExtInfos>()
