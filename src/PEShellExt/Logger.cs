@@ -49,8 +49,7 @@ namespace PEShellExt
 
             logConfig.Buffer = 2;
 
-            // The name is wrapped in quotes, apparently to mark it as a literal name within the
-            // file log's name format.
+            // The name is wrapped in quotes so the file log's date format takes it as it is.
             logConfig.FileFormat = "\"" + Path.GetFileName(path) + "\"";
 
             logConfig.Folder = Path.GetDirectoryName(path);
